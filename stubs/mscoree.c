@@ -1,5 +1,4 @@
-/* Stand-in for mscoree.dll's GetCORSystemDirectory: gives the folder that holds this library, */
-/* where the ngen.exe stand-in lies, as UTF-16 with its trailing '/'. */
+/* Stand-in for mscoree.dll's GetCORSystemDirectory: gives this library's folder, where ngen.exe lies. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <string.h>

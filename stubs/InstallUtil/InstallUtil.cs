@@ -1,5 +1,4 @@
-// Stand-in for .NET Framework's InstallUtil.exe: calls Install on each [RunInstaller(true)] class of an assembly,
-// with each /Name=Value as typed in its Context's Parameters.
+// Stand-in for InstallUtil.exe: calls Install on an assembly's [RunInstaller(true)] classes, with each /Name=Value as typed.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -8,25 +7,21 @@ using System.Reflection;
 
 namespace InstallUtil
 {
-	public static class Program
+	static class Program
 	{
-		public static int Main(string[] args)
+		static int Main(string[] args)
 		{
 			try
 			{
 				foreach (Type type in Assembly.LoadFrom(args[args.Length - 1]).GetTypes())
 				{
-					RunInstallerAttribute run = (RunInstallerAttribute)Attribute.GetCustomAttribute(type, typeof(RunInstallerAttribute));
-					if (run == null || !run.RunInstaller)
+					if (!RunInstallerAttribute.Yes.Equals(TypeDescriptor.GetAttributes(type)[typeof(RunInstallerAttribute)]))
 						continue;
 					Installer installer = (Installer)Activator.CreateInstance(type);
 					installer.Context = new InstallContext();
 					foreach (string arg in args)
-					{
-						int equals = arg.IndexOf('=');
-						if (arg.StartsWith("/") && equals > 0)
-							installer.Context.Parameters[arg.Substring(1, equals - 1)] = arg.Substring(equals + 1);
-					}
+						if (arg.StartsWith("/") && arg.Contains("="))
+							installer.Context.Parameters[arg.Substring(1, arg.IndexOf('=') - 1)] = arg.Substring(arg.IndexOf('=') + 1);
 					installer.Install(new Hashtable());
 				}
 			}
