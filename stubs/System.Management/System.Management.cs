@@ -7,7 +7,7 @@ namespace System.Management
 {
 	public class ObjectQuery
 	{
-		public readonly string QueryString;
+		public string QueryString;
 
 		public ObjectQuery(string query)
 		{
