@@ -76,6 +76,7 @@ namespace NGenCustomAction
                 // A failure only warns the user, and installation still completes.
                 MessageBox.Show(string.Format("The installer has failed to run ngen.exe ({0}). The application may take longer time to start. Please try to run ngen.exe manually",ex.Message),"Warning");
 			}
+			p.Dispose();
 		}
 
 		#region GetOwnerInfo
@@ -101,7 +102,7 @@ namespace NGenCustomAction
 						String[] ownerSid = new String[1]; //this will get the owner sid
 
 						obj.InvokeMethod("GetOwner", (object[])owner);
-						name = (string)obj["Name"];
+						name = owner[0];
 
 						// GetOwnerSid fills the single array slot with the owner's SID.
 						obj.InvokeMethod("GetOwnerSid", (object[])ownerSid);

@@ -39,9 +39,9 @@ public class NGenCustomActionTests
 	[Fact]
 	public void OwnerInfoGivesNameAndUnixSid()
 	{
-		string uid = Start("id", "-u").StandardOutput.ReadToEnd().Trim();
+		string owner = Start("sh", "-c \"echo $(id -un):S-1-22-1-$(id -u)\"").StandardOutput.ReadToEnd().Trim();
 		Process sleep = Start("sleep", "30");
-		Assert.Equal("sleep:S-1-22-1-" + uid, GetProcessOwnerInfo(sleep.Id));
+		Assert.Equal(owner, GetProcessOwnerInfo(sleep.Id));
 		sleep.Kill();
 		Assert.Equal(":", GetProcessOwnerInfo(int.MaxValue));
 	}

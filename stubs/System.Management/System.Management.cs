@@ -52,11 +52,10 @@ namespace System.Management
 			get { return Regex.Match(status, field + ":\t([^\t\n]*)").Groups[1].Value; }
 		}
 
-		public object InvokeMethod(string method, object[] args)
+		public void InvokeMethod(string method, object[] args)
 		{
 			args[0] = method == "GetOwnerSid" ? "S-1-22-1-" + this["Uid"]
 				: Regex.Match(File.ReadAllText("/etc/passwd"), "^([^:]*):[^:]*:" + this["Uid"] + ":", RegexOptions.Multiline).Groups[1].Value;
-			return 0;
 		}
 	}
 }
