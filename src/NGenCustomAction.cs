@@ -45,8 +45,8 @@ namespace NGenCustomAction
 		public override void Install(IDictionary stateSaver)
 		{
 			base.Install(stateSaver);
-			string agrs = Context.Parameters["Args"];
-			if (string.IsNullOrEmpty(agrs))
+			string args = Context.Parameters["Args"];
+			if (string.IsNullOrEmpty(args))
 				throw new InstallException("No arguments specified");
 
 			StringBuilder buffer = new StringBuilder(1024);
@@ -56,7 +56,7 @@ namespace NGenCustomAction
 
 			Process p = new Process();
 			p.StartInfo = new ProcessStartInfo(Path.Combine(buffer.ToString(), "ngen.exe"),
-				string.Format("\"{0}\"", agrs));
+				string.Format("\"{0}\"", args));
 			p.StartInfo.RedirectStandardOutput = true;
 			p.StartInfo.RedirectStandardError = true;
 			// Redirecting output requires UseShellExecute to be false.
