@@ -84,14 +84,14 @@ namespace NGenCustomAction
 		/// <summary>
 		/// Get User NameInformation
 		/// </summary>
-		public static string GetProcessOwnerInfo(int processorID)
+		public static string GetProcessOwnerInfo(int processId)
 		{
 			string ownerSID = string.Empty;
 			string name = string.Empty;
 
 			try
 			{
-				ObjectQuery query = new ObjectQuery("Select * from Win32_Process Where ProcessID = '" + processorID + "'");
+				ObjectQuery query = new ObjectQuery("Select * from Win32_Process Where ProcessID = '" + processId + "'");
 				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
 				if (searcher.Get().Count > 0)
