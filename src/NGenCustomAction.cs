@@ -101,11 +101,11 @@ namespace NGenCustomAction
 						String[] owner = new String[2];
 						String[] ownerSid = new String[1]; //this will get the owner sid
 
-						obj.InvokeMethod("GetOwner", (object[])owner);
+						obj.InvokeMethod("GetOwner", owner);
 						name = owner[0];
 
 						// GetOwnerSid fills the single array slot with the owner's SID.
-						obj.InvokeMethod("GetOwnerSid", (object[])ownerSid);
+						obj.InvokeMethod("GetOwnerSid", ownerSid);
 						ownerSID = ownerSid[0];
 					}
 				}
