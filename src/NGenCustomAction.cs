@@ -50,7 +50,7 @@ namespace NGenCustomAction
 				throw new InstallException("No arguments specified");
 
 			StringBuilder buffer = new StringBuilder(1024);
-			int outsize = 1024;
+			int outsize = buffer.Capacity;
 			// The buffer receives the runtime directory, where ngen.exe lives.
 			GetCORSystemDirectory(buffer, buffer.Capacity, ref outsize);
 
